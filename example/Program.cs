@@ -1,11 +1,7 @@
-// Does the engine's part for one air hockey table: builds it from the scripts in src/, sends Start,
-// FixedUpdate, Update and the physics' collision and trigger messages, and makes ML-Agents' heuristic
-// decisions. Reads one event a line from standard input:
-//   keys H1 V1 H2 V2        sets the mallets' axes; both agents decide
-//   step N                  N physics steps of 0.02 s
-//   touch I                 player I's mallet touches the puck
-//   goal I                  the puck enters goal I
-//   test PX PY PZ EX EY EZ  a Test's inverse transforms of a target with that position and those euler angles
+// Does the engine's part for one table: builds it from src/, sends the engine's messages and makes
+// ML-Agents' heuristic decisions. One event a line: keys H1 V1 H2 V2 (sets the axes; both agents
+// decide), step N (physics steps of 0.02 s), touch I (mallet I touches the puck), goal I (the puck
+// enters goal I), test PX PY PZ EX EY EZ (a Test's fields for a target at that position and angles).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,6 +9,41 @@ using System.Linq;
 using UnityEngine;
 using Unity.MLAgents.Sensors;
 using Unity.MLAgents.Actuators;
+
+CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+Table table = new Table();
+string line;
+while ((line = Console.ReadLine()) != null)
+{
+    string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+    float[] values = words.Skip(1).Select(float.Parse).ToArray();
+    switch (words.FirstOrDefault())
+    {
+        case "keys":
+            Input.axes["Mallet 1 Horizontal"] = values[0];
+            Input.axes["Mallet 1 Vertical"] = values[1];
+            Input.axes["Mallet 2 Horizontal"] = values[2];
+            Input.axes["Mallet 2 Vertical"] = values[3];
+            for (int i = 0; i < 2; i++)
+            {
+                Console.WriteLine($"agent {i} {string.Join(" ", table.Decide(i).Select(value => value.ToString("F2")))}; velocity {table.agents[i].mallet.linearVelocity}");
+            }
+            break;
+        case "step":
+            table.Step((int)values[0]);
+            break;
+        case "touch":
+            table.agents[(int)values[0]].gameObject.SendMessage("OnCollisionEnter", new Collision { gameObject = table.puck.gameObject });
+            break;
+        case "goal":
+            table.goals[(int)values[0]].gameObject.SendMessage("OnTriggerEnter", table.puckCollider);
+            break;
+        case "test":
+            Console.WriteLine(Table.ShowTest(new Vector3(values[0], values[1], values[2]), new Vector3(values[3], values[4], values[5])));
+            break;
+    }
+    Console.WriteLine($"puck {table.puck.transform.position} {table.puck.linearVelocity}; rewards {table.agents[0].GetCumulativeReward()} {table.agents[1].GetCumulativeReward()}; episodes {table.agents[0].CompletedEpisodes} {table.agents[1].CompletedEpisodes}");
+}
 
 public class Table
 {
@@ -42,18 +73,18 @@ public class Table
         {
             GameObject player = new GameObject();
             player.transform.eulerAngles = new Vector3(0, 180 * i, 0);
-            agents[i] = player.AddComponent<AirHockeyAgent_RayCast>();
-            agents[i].gameManager = gameManager;
-            agents[i].agentId = i;
-            agents[i].referenceObject = player.transform;
-            agents[i].mallet = gameManager.mallets_rigidbody[i] = player.AddComponent<Rigidbody>();
-            agents[i].pack = puck;
-            agents[i].maxSpeed = 5;
+            AirHockeyAgent_RayCast agent = agents[i] = player.AddComponent<AirHockeyAgent_RayCast>();
+            agent.gameManager = gameManager;
+            agent.agentId = i;
+            agent.referenceObject = player.transform;
+            agent.mallet = gameManager.mallets_rigidbody[i] = player.AddComponent<Rigidbody>();
+            agent.pack = puck;
+            agent.maxSpeed = 5;
 
-            goals[i] = new GameObject().AddComponent<Goal>();
-            goals[i].gameManager = gameManager;
-            goals[i].pack = puckObject;
-            goals[i].agentId = i;
+            Goal goal = goals[i] = new GameObject().AddComponent<Goal>();
+            goal.gameManager = gameManager;
+            goal.pack = puckObject;
+            goal.agentId = i;
         }
 
         gameManager.gameObject.SendMessage("Start");
@@ -69,18 +100,21 @@ public class Table
         return sensor.observations;
     }
 
-    public void Step()
+    public void Step(int count)
     {
-        foreach (Rigidbody body in new[] { puck, agents[0].mallet, agents[1].mallet })
+        for (int n = 0; n < count; n++)
         {
-            body.transform.position += body.linearVelocity * 0.02f;
+            foreach (Rigidbody body in new[] { puck, agents[0].mallet, agents[1].mallet })
+            {
+                body.transform.position += body.linearVelocity * 0.02f;
+            }
+            agents[0].gameObject.SendMessage("FixedUpdate");
+            agents[1].gameObject.SendMessage("FixedUpdate");
+            gameManager.gameObject.SendMessage("FixedUpdate");
         }
-        agents[0].gameObject.SendMessage("FixedUpdate");
-        agents[1].gameObject.SendMessage("FixedUpdate");
-        gameManager.gameObject.SendMessage("FixedUpdate");
     }
 
-    public static Test ShowTest(Vector3 position, Vector3 eulerAngles)
+    public static string ShowTest(Vector3 position, Vector3 eulerAngles)
     {
         Test test = new GameObject().AddComponent<Test>();
         test.transform.position = new Vector3(1, 0, 0);
@@ -90,49 +124,6 @@ public class Table
         test.target.position = position;
         test.target.eulerAngles = eulerAngles;
         test.gameObject.SendMessage("Update");
-        return test;
-    }
-
-    static void Main()
-    {
-        Table table = new Table();
-        string line;
-        while ((line = Console.ReadLine()) != null)
-        {
-            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            float[] values = words.Skip(1).Select(word => float.Parse(word, CultureInfo.InvariantCulture)).ToArray();
-            switch (words.FirstOrDefault())
-            {
-                case "keys":
-                    Input.axes["Mallet 1 Horizontal"] = values[0];
-                    Input.axes["Mallet 1 Vertical"] = values[1];
-                    Input.axes["Mallet 2 Horizontal"] = values[2];
-                    Input.axes["Mallet 2 Vertical"] = values[3];
-                    for (int i = 0; i < 2; i++)
-                    {
-                        List<float> observations = table.Decide(i);
-                        Console.WriteLine($"agent {i} observes {string.Join(" ", observations.Select(value => value.ToString("F2", CultureInfo.InvariantCulture)))}; mallet velocity {table.agents[i].mallet.linearVelocity}");
-                    }
-                    break;
-                case "step":
-                    for (int n = 0; n < values[0]; n++)
-                    {
-                        table.Step();
-                    }
-                    break;
-                case "touch":
-                    table.agents[(int)values[0]].gameObject.SendMessage("OnCollisionEnter", new Collision { gameObject = table.puck.gameObject });
-                    break;
-                case "goal":
-                    table.goals[(int)values[0]].gameObject.SendMessage("OnTriggerEnter", table.puckCollider);
-                    break;
-                case "test":
-                    Test test = ShowTest(new Vector3(values[0], values[1], values[2]), new Vector3(values[3], values[4], values[5]));
-                    Console.WriteLine($"position: Direction {test.InverseTransformDirection_position} Point {test.InverseTransformPoint_position} Vector {test.InverseTransformVector_position}");
-                    Console.WriteLine($"eulerAngles: Direction {test.InverseTransformDirection_eulerAngle} Point {test.InverseTransformPoint_eulerAngle} Vector {test.InverseTransformVector_eulerAngle}");
-                    break;
-            }
-            Console.WriteLine($"puck at {table.puck.transform.position} moving {table.puck.linearVelocity}; rewards {table.agents[0].GetCumulativeReward()} {table.agents[1].GetCumulativeReward()}; episodes {table.agents[0].CompletedEpisodes} {table.agents[1].CompletedEpisodes}");
-        }
+        return string.Join(" ", test.InverseTransformDirection_position, test.InverseTransformPoint_position, test.InverseTransformVector_position, test.InverseTransformDirection_eulerAngle, test.InverseTransformPoint_eulerAngle, test.InverseTransformVector_eulerAngle);
     }
 }

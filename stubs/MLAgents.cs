@@ -1,4 +1,4 @@
-// Stand-in for Unity's ML-Agents package, with only the members that src/ calls: no trainer, no policy and no decision requester; rewards and episodes are only counted.
+// Stand-in for the ML-Agents package, with the members that src/ calls: no trainer or policy.
 using System.Collections.Generic;
 using UnityEngine;
 using Unity.MLAgents.Sensors;
@@ -45,7 +45,7 @@ namespace Unity.MLAgents.Sensors
 {
     public class VectorSensor
     {
-        public readonly List<float> observations = new List<float>();
+        public readonly List<float> observations = new();
 
         public void AddObservation(float observation)
         {

@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine's UnityEngine, with only the members that src/ calls: no physics, rendering, scenes or input devices.
+// Stand-in for the Unity engine, with the members that src/ calls: no physics, rendering or devices.
 using System;
 using System.Collections.Generic;
+using System.Numerics;
 using System.Reflection;
 
 namespace UnityEngine
@@ -16,10 +17,7 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public static Vector3 zero
-        {
-            get { return new Vector3(0, 0, 0); }
-        }
+        public static readonly Vector3 zero;
 
         public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
         {
@@ -35,11 +33,6 @@ namespace UnityEngine
         public static Vector3 operator +(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
-        }
-
-        public static Vector3 operator -(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
         public override string ToString()
@@ -60,7 +53,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static readonly System.Random random = new System.Random();
+        static readonly System.Random random = new();
 
         public static int Range(int minInclusive, int maxExclusive)
         {
@@ -80,7 +73,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        public static readonly Dictionary<string, float> axes = new();
 
         public static float GetAxis(string axisName)
         {
@@ -100,7 +93,7 @@ namespace UnityEngine
 
     public class GameObject
     {
-        readonly List<Component> components = new List<Component>();
+        readonly List<Component> components = new();
         public readonly Transform transform;
 
         public GameObject()
@@ -139,10 +132,10 @@ namespace UnityEngine
 
         public Vector3 InverseTransformDirection(Vector3 direction)
         {
-            // Yaw, pitch and roll turn about y, x and z, applied z first, then x, then y, as Unity does.
-            float toRadians = MathF.PI / 180;
-            System.Numerics.Quaternion rotation = System.Numerics.Quaternion.CreateFromYawPitchRoll(eulerAngles.y * toRadians, eulerAngles.x * toRadians, eulerAngles.z * toRadians);
-            System.Numerics.Vector3 local = System.Numerics.Vector3.Transform(new System.Numerics.Vector3(direction.x, direction.y, direction.z), System.Numerics.Quaternion.Inverse(rotation));
+            // Turns about z, then x, then y, as Unity does.
+            Vector3 angles = eulerAngles * (MathF.PI / 180);
+            Quaternion rotation = Quaternion.Inverse(Quaternion.CreateFromYawPitchRoll(angles.y, angles.x, angles.z));
+            var local = System.Numerics.Vector3.Transform(new System.Numerics.Vector3(direction.x, direction.y, direction.z), rotation);
             return new Vector3(local.X, local.Y, local.Z);
         }
 
@@ -154,7 +147,7 @@ namespace UnityEngine
 
         public Vector3 InverseTransformPoint(Vector3 point)
         {
-            return InverseTransformVector(point - position);
+            return InverseTransformVector(point + position * -1);
         }
     }
 
