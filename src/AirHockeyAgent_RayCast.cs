@@ -70,8 +70,8 @@ public class AirHockeyAgent_RayCast : Agent
         controlSignal.z = actions.ContinuousActions[1];
         
         // プレイヤーロボットから見た方向(InverseTransformDirection)
-        Vector3 localPosition_mallet = referenceObject.InverseTransformDirection(controlSignal * maxSpeed);
-        mallet.linearVelocity = Vector3.ClampMagnitude(localPosition_mallet, maxSpeed);
+        Vector3 localVelocity_mallet = referenceObject.InverseTransformDirection(controlSignal * maxSpeed);
+        mallet.linearVelocity = Vector3.ClampMagnitude(localVelocity_mallet, maxSpeed);
     }
 
     public override void Heuristic(in ActionBuffers actionsOut)
