@@ -1,5 +1,4 @@
 using UnityEngine;
-using Unity.MLAgents;
 
 /// <summary>
 /// agentId is the player credited when the puck reaches this goal.
